@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class FXControl : MonoBehaviour 
+{
+	private void FXFinished()
+	{
+		gameObject.SetActive(false);
+	}
+
+}
