@@ -2,6 +2,14 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 
+public enum AudioSnapshot
+{
+	Normal,
+	Paused,
+	Explosion,
+	Sting_Duck
+}
+
 public class AudioManager : MonoBehaviour
 {
 	public static AudioManager instance = null;

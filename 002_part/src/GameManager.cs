@@ -2,6 +2,21 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 
+public enum GameState
+{
+	Startup,
+	BootVideo,
+	SplashStart,
+	SplashStraightIn,
+	TutorialStart,
+	GameStart,
+	GameIdle,
+	GameEnd,
+	ResultsStart,
+	Restart,
+	QuitToMainMenu
+}
+
 public class GameManager : MonoBehaviour 
 {
 	public SplashScreen _splashScreen;

@@ -2,6 +2,13 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum MeteorType
+{
+    Small,
+    Medium,
+    Large
+}
+
 public class Launcher : MonoBehaviour {
 
     [Header("Meteor Pools")]

@@ -251,7 +251,7 @@ public class Meteor : MonoBehaviour
         {
             for (int i = 0; i < 2; i++)
             {
-                GameObject _tempMeteor = TrashMan.spawn(_meteorNextSizeDown);
+                GameObject _tempMeteor = ObjectPooler.instance.Fetch(_meteorNextSizeDown);
 
                 Meteor _tempMeteorScript = _tempMeteor.GetComponent<Meteor>();
 
@@ -324,19 +324,19 @@ public class Meteor : MonoBehaviour
         {
             case MeteorType.Large:
 
-                TrashMan.spawn("Large_Meteor_Particles", transform.position);
+                ObjectPooler.instance.Fetch("Large_Meteor_Particles", transform.position, Quaternion.identity);
 
                 break;
 
             case MeteorType.Medium:
 
-                TrashMan.spawn("Medium_Meteor_Particles", transform.position);
+                ObjectPooler.instance.Fetch("Medium_Meteor_Particles", transform.position, Quaternion.identity);
 
                 break;
 
             case MeteorType.Small:
 
-                TrashMan.spawn("Small_Meteor_Particles", transform.position);
+                ObjectPooler.instance.Fetch("Small_Meteor_Particles", transform.position, Quaternion.identity);
 
                 break;
         }
@@ -356,7 +356,7 @@ public class Meteor : MonoBehaviour
 
         _moving = false;
 
-        TrashMan.despawnAfterDelay(this.gameObject, 0.01f);
+        ObjectPooler.instance.Discard(this.gameObject);
     }
 
     private IEnumerator DestroyCountdown(float _delay)
