@@ -146,11 +146,12 @@ public class PowerUpClass : MonoBehaviour
             _touchable = false;
             _touching = false;
             _active = true;
+            gameObject.GetComponent<Collider2D>().enabled = true;
             _powerUpManager.RemoveFromSlot();
             gameObject.transform.position = _placedPos;
             transform.DOScale(new Vector3(transform.localScale.x + 0.3f, transform.localScale.y + 0.3f, 0), 0.3f).SetEase(Ease.OutBounce);
 
-            StartCoroutine("LifeTimer");
+            StartCoroutine(LifeTimer(_defaultLifeTime));
         }
     }
 

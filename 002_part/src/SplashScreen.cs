@@ -333,6 +333,8 @@ public class SplashScreen : MonoBehaviour {
 			InternetReachabilityVerifier.Instance.Stop();
 		}
 
+		GameManager.instance.State = GameState.TutorialStart;
+
     }
 	
 	public void StraightIn () {

@@ -77,6 +77,7 @@ public class TelepathyPowerUp : PowerUpClass
         ObjectPooler.instance.Discard(_rocket);
         _explosion.GetComponent<CircleCollider2D>().enabled = true;
         SFX.instance.audio.PlayOneShot(_explosionSound);
+        EventManager.instance.RocketExplode();
         yield return _explosionTween.WaitForCompletion();
 
         ObjectPooler.instance.Discard(_explosion);

@@ -97,6 +97,8 @@ public class World : MonoBehaviour {
 			_worldExplosion.GetComponent<SpriteRenderer>().color.b, 
 			_worldExplosionAlpha );
 
+		GameManager.instance.State = GameState.GameEnd;
+
 		yield break;
 	}
 
