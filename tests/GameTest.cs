@@ -76,6 +76,13 @@ namespace Tests
             return meteor;
         }
 
+        /// <summary>Stops the launcher and sends the meteors in flight back to the pool.</summary>
+        protected static void ClearSky()
+        {
+            Find<Launcher>().Deactivate();
+            foreach (var m in ActiveMeteors) ObjectPooler.instance.Discard(m.gameObject);
+        }
+
         protected static MeteorRef[] ActiveMeteors
         {
             get { return Engine.AllObjects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<MeteorRef>()).Where(m => m != null).ToArray(); }
