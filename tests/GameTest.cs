@@ -17,6 +17,7 @@ namespace Tests
 
         protected void Start(params string[] args)
         {
+            Output.GetStringBuilder().Clear();
             Engine.Out = Output;
             Host.Start(args);
         }

@@ -50,5 +50,17 @@ namespace Tests
             Assert.False(gate.GetComponent<Canvas>().enabled);
             Assert.Equal(new Vector2(0, -270), ((RectTransform)Named("Panel").transform).anchoredPosition);
         }
+    
+        // Job 28: closing the gate declines.
+        [Fact]
+        public void ClosingTheGateDeclinesAndSlidesItOut()
+        {
+            Start();
+            Do("wait 3", "click AboutButton", "wait 0.4", "type InputField 1990", "click CloseButton");
+            Assert.Contains("Declined", Said);
+            Do("wait 0.4", "click OkButton");
+            Assert.False(Named("ParentalGate").GetComponent<Canvas>().enabled);
+            Assert.DoesNotContain("[web] AboutPageObj: shown", Said);
+        }
     }
 }
