@@ -74,7 +74,7 @@ namespace Tests
             Assert.Equal(new Vector2(-1, 1), (Vector2)powerUp.transform.position);
             Do("release -1 1");
             Assert.True(script._active);
-            Assert.StartsWith("PowerUp_", powerUp.tag == "Untagged" ? "PowerUp_Telepathy" : powerUp.tag);
+            Assert.Equal(script is TelepathyPowerUp ? "Untagged" : "PowerUp_" + script._powerType, powerUp.tag);
             Assert.True(powerUp.GetComponent<Collider2D>().enabled);
             Do("wait 0.5");
             Assert.NotSame(powerUp, Front);

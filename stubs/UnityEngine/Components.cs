@@ -46,7 +46,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public int sortingOrder;
         public Material material = new Material();
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -60,7 +59,7 @@ namespace UnityEngine
         {
             get
             {
-                var s = sprite == null ? Vector2.up * 0 : sprite.size;
+                var s = sprite == null ? new Vector2() : sprite.size;
                 var l = transform.lossyScale;
                 return new Bounds(transform.position, new Vector3(Mathf.Abs(s.x * l.x), Mathf.Abs(s.y * l.y), 0));
             }

@@ -48,7 +48,6 @@ namespace UnityEngine
         }
         public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone((GameObject)original, position); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
     }
 
     public sealed class GameObject : Object
@@ -172,7 +171,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
-        public int childCount { get { return _children.Count; } }
         public Transform GetChild(int i) { return _children[i]; }
         public Vector3 lossyScale
         {
@@ -187,7 +185,6 @@ namespace UnityEngine
             get { return _parent == null ? localPosition : _parent.position + localPosition; }
             set { localPosition = _parent == null ? value : value - _parent.position; }
         }
-        public Quaternion rotation { get { return Quaternion.identity; } set { } }
 
         public void SetParent(Transform parent)
         {
