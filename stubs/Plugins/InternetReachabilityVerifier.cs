@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class InternetReachabilityVerifier : MonoBehaviour
 {
-    public enum Status { Offline, PendingVerification, Error, Mismatch, NetVerified, Unknown }
+    public enum Status { PendingVerification, Error, Mismatch, NetVerified, Unknown }
     public delegate void StatusChangedDelegate(Status newStatus);
     public StatusChangedDelegate statusChangedDelegate;
 
@@ -25,8 +25,6 @@ public class InternetReachabilityVerifier : MonoBehaviour
             return _instance;
         }
     }
-
-    public Status status { get { return _status; } }
 
     public void Stop() { enabled = false; }
 

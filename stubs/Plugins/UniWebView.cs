@@ -48,17 +48,15 @@ public class UniWebView : MonoBehaviour
     public string url;
     [NonSerialized] string _currentUrl;
     [NonSerialized] readonly List<string> _schemes = new List<string> { "uniwebview" };
-    [NonSerialized] bool _shown;
 
     public static void SetUserAgent(string value) { _userAgent = value; }
     public string userAgent { get { return _userAgent; } }
     public string currentUrl { get { return _currentUrl; } }
-    public bool shown { get { return _shown; } }
 
     public void Load() { _currentUrl = url; }
     public void Reload() { _currentUrl = url; }
-    public void Show() { _shown = true; Engine.Print("[web] " + name + ": shown " + _currentUrl); }
-    public void Hide() { _shown = false; Engine.Print("[web] " + name + ": hidden"); }
+    public void Show() { Engine.Print("[web] " + name + ": shown " + _currentUrl); }
+    public void Hide() { Engine.Print("[web] " + name + ": hidden"); }
     public void SetShowSpinnerWhenLoading(bool show) { }
     public void AddUrlScheme(string scheme) { _schemes.Add(scheme); }
     public void EvaluatingJavaScript(string javaScript) { }

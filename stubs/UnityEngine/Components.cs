@@ -247,5 +247,5 @@ namespace UnityEngine
         public float alpha = 1f;
     }
 
-    public enum TouchScreenKeyboardType { Default, NumbersAndPunctuation, NumberPad }
+    public enum TouchScreenKeyboardType { Default, NumbersAndPunctuation }
 }

@@ -26,7 +26,7 @@ namespace UnityEngine
         public static TextWriter Out = Console.Out;
         /// <summary>Exceptions thrown by the game's scripts; Unity logs them and carries on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
-        /// <summary>Named clips for AudioSources, by the example's scene: silent, with a length.</summary>
+        /// <summary>Every object but the engine's hidden ones, for the host.</summary>
         public static IEnumerable<GameObject> AllObjects { get { return Objects.Where(o => !o._hidden).ToList(); } }
 
         public static void Print(string line) { Out.WriteLine("[{0:F2}] {1}", Time.time, line); }
@@ -186,7 +186,7 @@ namespace UnityEngine
 
         /// <summary>Clones the object with its children and components; references into the original's
         /// hierarchy point at the clone's counterparts. An active clone is woken at once.</summary>
-        internal static GameObject Clone(GameObject original, Vector3? position)
+        internal static GameObject Clone(GameObject original, Vector3 position)
         {
             var map = new Dictionary<Object, Object>();
             var copy = CloneTree(original, null, map);
@@ -197,7 +197,7 @@ namespace UnityEngine
                 if (from == null) continue;
                 CopyFields(from, (Component)pair.Value, map);
             }
-            copy.transform.localPosition = position ?? original.transform.position;
+            copy.transform.localPosition = position;
             if (copy.activeInHierarchy) Wake(copy);
             return copy;
         }

@@ -46,7 +46,6 @@ namespace UnityEngine
                         if (c is T && !c._destroyed) return (T)(object)c;
             return null;
         }
-        public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone((GameObject)original, position); }
     }
 

@@ -37,7 +37,7 @@ namespace UnityEngine
         public static int frameCount { get { return Engine.Frame; } }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -88,7 +88,7 @@ namespace UnityEngine
         public static void Log(object message) { Engine.Print(message == null ? "Null" : message.ToString()); }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { Hidden }
 
     public static class Handheld
     {

@@ -38,7 +38,7 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        public enum CharacterValidation { None, Integer }
         public string text = "";
         public CharacterValidation characterValidation;
         public TouchScreenKeyboardType keyboardType;
@@ -56,7 +56,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.iOS
 {
-    public enum DeviceGeneration { Unknown, iPhone6, iPhone6Plus, iPhoneX }
+    public enum DeviceGeneration { Unknown, iPhone6Plus, iPhoneX }
 
     public static class Device
     {
