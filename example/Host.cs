@@ -83,7 +83,8 @@ namespace Example
         static void Call(GameObject target, string name, string rest)
         {
             var parts = (rest ?? "").Split(new[] { ' ' }, 2);
-            foreach (var b in target == null ? new MonoBehaviour[0] : target.GetComponents())
+            var behaviours = target == null ? new MonoBehaviour[0] : target.GetComponentsInChildren<MonoBehaviour>().Where(b => b.gameObject == target);
+            foreach (var b in behaviours)
             {
                 var m = b.GetType().GetMethods().FirstOrDefault(x => x.Name == parts[0] && x.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
                 if (m == null) continue;
@@ -93,8 +94,6 @@ namespace Example
             }
             Engine.Print("no method " + parts[0] + " on " + name);
         }
-
-        static MonoBehaviour[] GetComponents(this GameObject go) { return go.GetComponentsInChildren<MonoBehaviour>().Where(b => b.gameObject == go).ToArray(); }
 
         static void Pointer(string[] words, TouchPhase phase)
         {

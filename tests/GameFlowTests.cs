@@ -87,7 +87,7 @@ namespace Tests
             ClearSky();
             Do("click ControlButton");
             Assert.Equal("Tap Control", Named("ButtonText").GetComponent<Text>().text);
-            BringToForce();
+            BringToFront<ForceFieldPowerUp>(true);
             var placed = Front;
             Do("tap -1 1", "wait 0.1");
             Assert.Equal(new Vector2(-1, 1), (Vector2)placed.transform.position);
@@ -99,11 +99,6 @@ namespace Tests
             Assert.False(placed.activeSelf);
             Assert.NotSame(placed, Front);
             Assert.Empty(Engine.Errors);
-        }
-
-        void BringToForce()
-        {
-            for (int i = 0; i < 20 && Front.GetComponent<ForceFieldPowerUp>() == null; i++) Do("tap -2.5 4.5", "wait 0.6");
         }
     }
 }

@@ -59,12 +59,13 @@ namespace Tests
             Do("press 2.3 -2.7", "move " + x + " " + y, "release " + x + " " + y);
         }
 
-        /// <summary>Throws the front power-ups away in an empty corner until one of type T is in front.</summary>
-        protected void BringToFront<T>() where T : PowerUpClass
+        /// <summary>Throws the front power-ups away in an empty corner, dragged or with tap control placed,
+        /// until one of type T is in front.</summary>
+        protected void BringToFront<T>(bool tapControl = false) where T : PowerUpClass
         {
             for (int i = 0; i < 20 && Front.GetComponent<T>() == null; i++)
             {
-                Drag(-2.5f, 4.5f);
+                if (tapControl) Do("tap -2.5 4.5"); else Drag(-2.5f, 4.5f);
                 Do("wait 0.6");
             }
         }
