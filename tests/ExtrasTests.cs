@@ -11,7 +11,6 @@ namespace Tests
     {
         static AudioSource Source(string name) { return Named(name).GetComponent<AudioSource>(); }
 
-        // Job 29
         [Fact]
         public void MusicCrossFadesBetweenChannelsStingsDuckItAndClicksAndEffectsVaryTheirPitch()
         {
@@ -38,7 +37,6 @@ namespace Tests
             Assert.NotEqual(1f, Source("EfxSource").pitch);
         }
 
-        // Job 30
         [Fact]
         public void AimStarsBandsAndRotatorMoveEffectsHideWhenDoneAndTheFrameCounterShows()
         {
@@ -72,7 +70,6 @@ namespace Tests
             Assert.Equal(Color.green.g, fps.color.g);
         }
 
-        // Job 32
         [Theory]
         [InlineData("IPhonePlayer", "[appstore] YOUR_IOS_APP_ID")]
         [InlineData("OSXEditor", "AppstoreTestScene:: Cannot view app in Editor.")]
@@ -84,7 +81,6 @@ namespace Tests
             Assert.Equal(platform == "OSXEditor" ? 0 : 1, Count("[appstore]"));
         }
 
-        // Job 33
         [Fact]
         public void SineControlLogsItsSineEachFrame()
         {
@@ -97,7 +93,6 @@ namespace Tests
             Assert.Equal(Math.Sin(59 / 60.0), double.Parse(values[59], CultureInfo.InvariantCulture), 3);
         }
 
-        // Job 34
         [Fact]
         public void PoolsHandOutAndTakeBackTheirObjects()
         {
@@ -151,7 +146,6 @@ namespace Tests
             return go;
         }
 
-        // Job 35
         [Fact]
         public void AnOldMeteorMovesAndSpinsThenSplitsStopsDeflectsOrExplodesByWhatItMeets()
         {
@@ -185,7 +179,6 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 36
         [Fact]
         public void Il2CppReplacementsSayTheyAreNotSupported()
         {

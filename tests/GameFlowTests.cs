@@ -7,7 +7,7 @@ namespace Tests
 {
     public class GameFlowTests : GameTest
     {
-        // Jobs 2 and 3: start a game from the splash, then leave the tutorial.
+        // Start a game from the splash, then leave the tutorial.
         [Fact]
         public void StartButtonBringsTheTutorialAndPressingTheFrontPowerUpStartsTheGame()
         {
@@ -29,7 +29,7 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Jobs 16 and 17: the Earth destroyed ends the game; the results; then a second, lower round.
+        // The Earth destroyed ends the game; the results; then a second, lower round.
         [Fact]
         public void AGameLeftAloneEndsWithTheResultsAndALowerSecondRoundShowsTheStandardResults()
         {
@@ -61,7 +61,7 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 11: telepathy, through the rocket's explosion.
+        // Telepathy, through the rocket's explosion.
         [Fact]
         public void ReleasedTelepathyShakesTheCameraAndItsExplosionScoresAMeteorInside()
         {
@@ -79,7 +79,7 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 7: tap to place, on a desktop platform.
+        // Tap to place, on a desktop platform.
         [Fact]
         public void APowerUpPlacedWithTapControlActsOnAMeteorThenGoesBackToThePool()
         {

@@ -16,7 +16,6 @@ namespace Tests
             Assert.True(Named("ResultsUI").GetComponent<Canvas>().enabled);
         }
 
-        // Job 18
         [Fact]
         public void PlayAgainResetsScoreAndTimerFadesTheTransitionAndBringsTheTutorial()
         {
@@ -34,7 +33,6 @@ namespace Tests
             Assert.True(Front.GetComponent<PowerUpClass>()._touchable);
         }
 
-        // Job 19
         [Fact]
         public void ResetBestStoresAndShowsZero()
         {
@@ -48,7 +46,6 @@ namespace Tests
             Assert.Equal("0", Named("BestScoreText").GetComponent<Text>().text);
         }
 
-        // Job 20
         [Fact]
         public void PauseStopsTimeSlidesTheMenuInLowersTheMusicAndStopsTouchThenResumes()
         {
@@ -74,7 +71,6 @@ namespace Tests
             Assert.True(front.GetComponent<PowerUpClass>()._active);
         }
 
-        // Job 21
         [Fact]
         public void RestartFromPauseQuitsTheGameAndRestartsIntoTheTutorial()
         {
@@ -89,7 +85,6 @@ namespace Tests
             Assert.Equal(GameState.GameStart, State);
         }
 
-        // Job 22
         [Fact]
         public void MainMenuFromPauseQuitsAndTheSplashComesStraightIn()
         {
@@ -104,7 +99,6 @@ namespace Tests
             Assert.Equal(GameState.TutorialStart, State);
         }
 
-        // Job 23
         [Fact]
         public void PauseMenuLabelsMoveDownThreeOnPressAndBackUp()
         {

@@ -12,7 +12,6 @@ namespace Tests
 
         MeteorRef[] Active(string prefab) { return ActiveMeteors.Where(m => m.name == prefab + "(Clone)").ToArray(); }
 
-        // Job 4
         [Fact]
         public void LauncherFiresAMeteorEveryThreeSecondsFromItsSitesInTurnAtTheAim()
         {
@@ -35,7 +34,6 @@ namespace Tests
             Assert.InRange(aim.x, -1.21f, 1.21f);
         }
 
-        // Job 5
         [Fact]
         public void AMeteorMovesAndSpinsToItsTargetAndExplodesOnTheEarthOrTheAlien()
         {
@@ -60,7 +58,6 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 6
         [Fact]
         public void ADraggedPowerUpGrowsFollowsTheFingerActsWhereReleasedThenGoesBackToThePool()
         {
@@ -84,7 +81,6 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 8
         [Fact]
         public void StrengthSplitsAMeteorIntoTwoOfTheNextSizeAndSmallOnesExplodeForAPoint()
         {
@@ -111,7 +107,6 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 9
         [Fact]
         public void TelekinesisDoesWhatMeteorRefDoesForItsTagAndSplitsTheMeteor()
         {
@@ -127,7 +122,6 @@ namespace Tests
             Assert.Equal(2, Active("SmallMeteor").Length);
         }
 
-        // Job 10
         [Fact]
         public void ForceFieldDeflectsAMeteorAndTheDeflectedMeteorSplitsOnesItHits()
         {
@@ -151,7 +145,6 @@ namespace Tests
             Assert.Empty(Engine.Errors);
         }
 
-        // Job 12
         [Fact]
         public void PointsPerTypeTheHighScoreStingOnceAndALevelUpEveryHundredPoints()
         {
@@ -172,7 +165,6 @@ namespace Tests
             Assert.Equal(1, Count("[audio] StingersSource: NewHighScoreSting"));
         }
 
-        // Job 13
         [Fact]
         public void TheTimerCountsWhilePlayingStopsAtTheEndAndResetsOnRestartAndQuit()
         {
@@ -193,7 +185,6 @@ namespace Tests
             Assert.Equal("0.00", timer.TimeText);
         }
 
-        // Job 14
         [Fact]
         public void TheAlienCrossesWhenItsAreaIsClearScoresIfUnhitAndTurnsBackWhenHit()
         {
@@ -220,7 +211,6 @@ namespace Tests
             Assert.Equal(10, Score);
         }
 
-        // Job 15
         [Fact]
         public void TheWarningGlowAndSoundRiseWithMeteorsNearTheEarthAndFadeWhenNone()
         {

@@ -8,7 +8,6 @@ namespace Tests
     {
         static Vector2 Anchored(string name) { return ((RectTransform)Named(name).transform).anchoredPosition; }
 
-        // Job 24
         [Theory]
         [InlineData("IPhonePlayer", true)]
         [InlineData("Android", false)]
@@ -26,7 +25,6 @@ namespace Tests
             Assert.Equal(-450f, Anchored("AboutButton").y);
         }
 
-        // Job 25
         [Fact]
         public void StorePageLinksGoThroughTheGateToTheAppStoreOrTheBrowserAndTheBannerClosesIt()
         {
@@ -53,7 +51,6 @@ namespace Tests
             Assert.True(Named("StartButton").GetComponent<Button>().interactable);
         }
 
-        // Job 26
         [Fact]
         public void OldStoreOpensTheAppStoreOnPhonesThePretendOneOnDesktopsAndReturnsOnDecline()
         {
@@ -77,7 +74,6 @@ namespace Tests
             Assert.Equal(2, Count("[web] WebStoreObj: shown"));
         }
 
-        // Job 27
         [Fact]
         public void AboutPageShowsAfterTheGateAndItsLinksOpenTheAppStoreOrTheBrowser()
         {

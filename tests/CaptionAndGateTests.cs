@@ -51,7 +51,7 @@ namespace Tests
             Assert.Equal(new Vector2(0, -270), ((RectTransform)Named("Panel").transform).anchoredPosition);
         }
     
-        // Job 28: closing the gate declines.
+        // Closing the gate declines.
         [Fact]
         public void ClosingTheGateDeclinesAndSlidesItOut()
         {
