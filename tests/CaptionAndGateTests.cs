@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -8,10 +10,11 @@ namespace Tests
 {
     public class CaptionCollectionTests : GameTest
     {
+        static readonly string CaptionFile = Path.Combine(Path.GetDirectoryName(new Uri(typeof(CaptionCollection).Assembly.CodeBase).LocalPath), "Resources/TextResources/GameOverCaptions.txt");
+
         static string[] Captions(string key)
         {
-            var file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(CaptionCollection).Assembly.CodeBase).LocalPath), "Resources/TextResources/GameOverCaptions.txt");
-            return File.ReadAllLines(file).Where(l => l.Contains("=") && l.Split('=')[0].Trim() == key).Select(l => l.Split('=')[1].Trim()).ToArray();
+            return File.ReadAllLines(CaptionFile).Where(l => l.Contains("=") && l.Split('=')[0].Trim() == key).Select(l => l.Split('=')[1].Trim()).ToArray();
         }
 
         [Theory]
@@ -23,6 +26,25 @@ namespace Tests
         {
             Start();
             Assert.Contains(new CaptionCollection().ReturnCaption(ratio), Captions(key));
+        }
+
+        [Fact]
+        public void CaptionsParseWithWindowsLineEndsBlankLinesAndACommaDecimalCulture()
+        {
+            Start();
+            var shipped = File.ReadAllText(CaptionFile);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                File.WriteAllText(CaptionFile, shipped.Replace("\n", "\r\n\r\n"));
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Contains(new CaptionCollection().ReturnCaption(0.45f), Captions("0.3"));
+            }
+            finally
+            {
+                File.WriteAllText(CaptionFile, shipped);
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 

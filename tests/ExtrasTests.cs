@@ -118,6 +118,10 @@ namespace Tests
             meteors.RecycleObject(meteor);
             Assert.Equal("Object Pool", meteor.transform.parent.name);
             Assert.Same(meteor, meteors.GetNewObject());
+            EventManager.instance.GameEnded();
+            Assert.False(powerUp.activeSelf);
+            Assert.Equal("Object Pool", meteor.transform.parent.name);
+            Assert.NotSame(meteors.GetNewObject(), meteors.GetNewObject());
         }
 
         static GameObject OldMeteor(string name, GameObject nextSizeDown)
@@ -169,13 +173,21 @@ namespace Tests
             Do("wait 2.5");
             Assert.False(meteors[0].gameObject.activeSelf);
             Assert.Equal(2, Engine.AllObjects.Count(o => o.name == "OldSmall(Clone)" && o.activeSelf));
-            Assert.True(GameObject.Find("Small_Meteor_Particles(Clone)") != null);
+            Assert.Contains(Engine.AllObjects, o => o.name == "Small_Meteor_Particles(Clone)");
             Assert.Equal("Meteor_Stopped", meteors[1].tag);
             float y = meteors[1].transform.position.y;
             Do("wait 1");
             Assert.InRange(y - meteors[1].transform.position.y, 0f, 0.05f);
             Assert.Equal("Meteor_Deflected", meteors[2].tag);
             Assert.False(meteors[3].gameObject.activeSelf);
+
+            // A split ends the meteor once: one burst of particles.
+            var split = ObjectPooler.instance.Fetch(large).GetComponent<Meteor>();
+            split._meteorType = MeteorType.Large;
+            split.Launch(new Vector3(40, 0.7f, 0), new Vector3(40, -3, 0));
+            Tagged("PowerUp_Strength", 40);
+            Do("wait 1");
+            Assert.Equal(1, Engine.AllObjects.Count(o => o.name == "Large_Meteor_Particles(Clone)"));
             Assert.Empty(Engine.Errors);
         }
 

@@ -20,8 +20,9 @@ namespace Tests
             Assert.True(Front.GetComponent<PowerUpClass>()._touchable);
             Assert.Equal(new Vector2(2.3f, -2.7f), (Vector2)Front.transform.position);
 
-            Do("press 2.3 -2.7", "release 2.3 -2.7", "wait 1");
+            Do("wait 1", "press 2.3 -2.7", "release 2.3 -2.7", "wait 1");
             Assert.Equal(GameState.GameStart, State);
+            Assert.False(DG.Tweening.DOTween.IsTweening("ZackLoop"));
             Assert.True(Named("Timer").GetComponent<Text>().enabled);
             Assert.InRange(float.Parse(Named("Timer").GetComponent<Text>().text), 1f, 1.05f);
             Assert.True(GameObject.Find("PauseButton") != null);
@@ -69,13 +70,15 @@ namespace Tests
             ClearSky();
             BringToFront<TelepathyPowerUp>();
             var meteor = Launch("LargeMeteor", new Vector3(0, 1, 0), new Vector3(3, 1, 0));
+            var small = Launch("SmallMeteor", new Vector3(-1.5f, 1.5f, 0), new Vector3(-3, 1.5f, 0));
             Drag(-1, 1);
             Do("wait 1.2");
             Assert.Contains("[audio] GameManager: TelepathyExplosion", Said);
             Assert.True(DG.Tweening.DOTween.IsTweening("rocketShake"));
             Do("wait 0.5");
             Assert.False(meteor.gameObject.activeSelf);
-            Assert.Equal("4", Named("ScoreManagerScoreText").GetComponent<Text>().text);
+            Assert.False(small.gameObject.activeSelf);
+            Assert.Equal("5", Named("ScoreManagerScoreText").GetComponent<Text>().text);
             Assert.Empty(Engine.Errors);
         }
 

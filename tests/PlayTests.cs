@@ -142,6 +142,16 @@ namespace Tests
             Do("wait 3");
             Assert.False(target.gameObject.activeSelf);
             Assert.Equal(2, Active("MediumMeteor").Count(m => m != meteor));
+
+            // A meteor late in a power-up's life gives it 0.3 s more.
+            ClearSky();
+            BringToFront<ForceFieldPowerUp>();
+            var late = Front;
+            Drag(1, -1);
+            Do("wait 1.8");
+            Launch("SmallMeteor", new Vector3(1, -0.7f, 0), new Vector3(1, -4, 0));
+            Do("wait 0.35");
+            Assert.True(late.activeSelf);
             Assert.Empty(Engine.Errors);
         }
 

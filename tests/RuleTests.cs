@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,7 +10,7 @@ namespace Tests
     public class RuleTests : GameTest
     {
         [Fact]
-        public void LauncherListFollowsThePercentagesAndLevelUpsShortenTheSpawnTimeUntilPastItsFloor()
+        public void LauncherListFollowsThePercentagesAndLevelUpsShortenTheSpawnTimeDownToItsFloor()
         {
             StartGame();
             var launcher = Find<Launcher>();
@@ -22,7 +23,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PowerUpListIsReshuffledAfterAFullPass()
+        public void PowerUpListIsShuffledAndReshuffledAfterAFullPass()
         {
             Start();
             Do("wait 1");
@@ -34,6 +35,11 @@ namespace Tests
             Assert.NotEqual(first, after);
             Assert.Equal(first.OrderBy(p => p), after.OrderBy(p => p));
             Assert.Equal(new[] { 6, 6, 6, 2 }, new[] { PowerUp.Strength, PowerUp.Telekinesis, PowerUp.ForceField, PowerUp.Telepathy }.Select(t => after.Count(p => p == t)).ToArray());
+
+            // A list of three can be shuffled into each of its six orders.
+            var shuffle = typeof(PowerUpManager).GetMethod("ShuffleList", BindingFlags.Instance | BindingFlags.NonPublic);
+            var three = new[] { PowerUp.Strength, PowerUp.Telekinesis, PowerUp.ForceField };
+            Assert.Equal(6, Enumerable.Range(0, 100).Select(i => string.Join(",", (List<PowerUp>)shuffle.Invoke(manager, new object[] { three.ToList() }))).Distinct().Count());
         }
 
         [Theory]

@@ -18,6 +18,7 @@ namespace Tests
             var start = GameObject.Find("StartButton");
             Assert.NotNull(start);
             Assert.Equal(new Vector2(0, -300), ((RectTransform)start.transform).anchoredPosition);
+            Assert.Equal(new Vector2(0, 250), ((RectTransform)Named("HiLight").transform).anchoredPosition);
             Assert.True(Named("MusicSourceB").GetComponent<AudioSource>().isPlaying);
             Assert.Contains("[audio] MusicSourceB: SplashMusic", Said);
             Assert.Empty(Engine.Errors);

@@ -49,6 +49,14 @@ namespace Tests
             Do("link BannerPageObject uniwebview://close");
             Assert.True(Said.LastIndexOf("[web] HtmlPageObject: hidden") > Said.LastIndexOf("[web] HtmlPageObject: shown"));
             Assert.True(Named("StartButton").GetComponent<Button>().interactable);
+
+            // A declined app link and then an accepted one open the store once.
+            Start("--platform", "Android");
+            Do("wait 3");
+            Find<HtmlPageManager>().ShowPage();
+            Do("link HtmlPageObject uniwebview://open?iTunes=https://apps.example/app/id123", "wait 0.5", "click CloseButton", "wait 0.5");
+            Do("link HtmlPageObject uniwebview://open?iTunes=https://apps.example/app/id123", "wait 0.5", "type InputField 1990", "click OkButton");
+            Assert.Equal(1, Count("[appstore] 123"));
         }
 
         [Fact]

@@ -91,7 +91,7 @@ public class AboutManager : MonoBehaviour
 		LoadAbout();
 		_aboutPage.Show();
 		_banner.Show ();
-		UniWebView.SetUserAgent("Unity_iOS"); // make sure user agent is correct
+		UniWebView.SetUserAgent(Application.platform == RuntimePlatform.Android ? "Unity_Android" : "Unity_iOS"); // make sure user agent is correct
 		// Removed again in OnReceivedClose.
 		_appStoreHandler.ViewClosedEvent += FromAppStoreToAbout;
 		}

@@ -94,7 +94,7 @@ public class Alien : MonoBehaviour
 				StartCoroutine("AudioSFX");
 			}
 
-			if (_distance < .01f) 
+			if (_distance < _speed * Time.deltaTime) 
 			{
 				_active = false;
 				_particles.Stop();	

@@ -16,7 +16,7 @@ public class AppstoreTestScene : MonoBehaviour
 			// The store cannot be opened in the editor, so the editor only logs.
 			if (!Application.isEditor)
 			{
-				Singleton<AppstoreHandler>.Instance.openAppInStore(m_appID_IOS);
+				Singleton<AppstoreHandler>.Instance.openAppInStore(Application.platform == RuntimePlatform.Android ? m_appID_Android : m_appID_IOS);
 			}
 			else {
 				Debug.Log ("AppstoreTestScene:: Cannot view app in Editor.");

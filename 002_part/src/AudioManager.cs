@@ -54,6 +54,7 @@ public class AudioManager : MonoBehaviour
 		else if (instance != this)
 		{
 			Destroy (gameObject);
+			return;
 		}
 		DontDestroyOnLoad(gameObject);
         EventManager.instance._GamePausedEvent += ActivateLowPass;
@@ -68,7 +69,7 @@ public class AudioManager : MonoBehaviour
 
 	public void PlaySting(AudioClip clip, float _vol =1f)
 	{
-		// The duck lasts as long as the clip, then returns to Normal over 0.5 seconds.
+		// The duck lasts as long as the clip, then returns to Normal over 0.5 seconds unless another snapshot has taken over.
 		StartCoroutine(DuckMusciSfx(clip.length));
 		_stingersSource.PlayOneShot (clip, _vol);
 	}
@@ -268,7 +269,8 @@ public class AudioManager : MonoBehaviour
     {
         TransToSnapshot(AudioSnapshot.Sting_Duck, 0.1f);
         yield return new WaitForSeconds(_duckTime);
-        TransToSnapshot(AudioSnapshot.Normal, 0.5f);
+        if (_currentAudioSnapshot == AudioSnapshot.Sting_Duck)
+            TransToSnapshot(AudioSnapshot.Normal, 0.5f);
     }
 
 }

@@ -22,11 +22,11 @@ public class CaptionCollection
         {
             //Checks of empty becouse file split could potenulay be padded with blank lines this removes any errors 
             //caused by strings that have no content
-           if(!string.IsNullOrEmpty(file[i]))
+           if(!string.IsNullOrEmpty(file[i].Trim()))
             {
                 //Each line is split before or after equals sign check resource text file for int format
                 string[] _strSplit = file[i].Split('=');
-                float _currentKey = float.Parse(_strSplit[0].Trim());
+                float _currentKey = float.Parse(_strSplit[0].Trim(), System.Globalization.CultureInfo.InvariantCulture);
 
                 //Each sting any lines that have the correct initial key and a string not blank are then added into a list
                 if(_currentKey != _key && _temp.Count == 0)

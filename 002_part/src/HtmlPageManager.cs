@@ -113,6 +113,7 @@ public class HtmlPageManager : MonoBehaviour
 
     private void SetupDelegates()
     {
+        _appStoreHandler.ViewClosedEvent -= ReturnFromAppStore;
         _appStoreHandler.ViewClosedEvent += ReturnFromAppStore;
     }
 
@@ -252,6 +253,8 @@ public class HtmlPageManager : MonoBehaviour
         yield return new WaitForSeconds(.01f);
 
         HidePage(PageState.ParentalGate);
+        _parentalGate.AcceptedCallbackEvent -= ShowApp;
+        _parentalGate.DeclinedCallbackEvent -= DeclinedAged;
         _parentalGate.AcceptedCallbackEvent += ShowApp;
         _parentalGate.DeclinedCallbackEvent += DeclinedAged;
 
@@ -275,6 +278,8 @@ public class HtmlPageManager : MonoBehaviour
         yield return new WaitForSeconds(.01f);
 
         HidePage(PageState.ParentalGate);
+        _parentalGate.AcceptedCallbackEvent -= ShowLink;
+        _parentalGate.DeclinedCallbackEvent -= DeclinedAged;
         _parentalGate.AcceptedCallbackEvent += ShowLink;
         _parentalGate.DeclinedCallbackEvent += DeclinedAged;
 

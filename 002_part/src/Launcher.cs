@@ -104,7 +104,7 @@ public class Launcher : MonoBehaviour {
         while (n > 1)
         {
             n--;
-            int k = Random.Range(0, (n - 1));
+            int k = Random.Range(0, (n + 1));
             MeteorType value = list[k];
             list[k] = list[n];
             list[n] = value;
@@ -116,7 +116,7 @@ public class Launcher : MonoBehaviour {
     private void ReduceSpawnTime()
     {
         if (_timeBetweenSpawn >= _smallestTimeAllowed)
-            _timeBetweenSpawn -= _reduceTimeAmountOnLevelIncrease;
+            _timeBetweenSpawn = Mathf.Max(_timeBetweenSpawn - _reduceTimeAmountOnLevelIncrease, _smallestTimeAllowed);
     }
 
     #region Loop

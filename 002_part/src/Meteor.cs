@@ -273,10 +273,10 @@ public class Meteor : MonoBehaviour
                     _tempMeteorScript.ParentsCollisionObject = _collisionObj;
                 }
 
-                _speedScaler = _splitScaler;
-
-                Destroyed();
+                _tempMeteorScript._speedScaler = _splitScaler;
             }
+
+            Destroyed();
         }
         else if(_meteorNextSizeDown == null)
         {
@@ -294,7 +294,7 @@ public class Meteor : MonoBehaviour
 
         gameObject.tag = "Meteor_Deflected";
 
-        Launch(transform.position, _newDirectionVector);
+        Launch(transform.position, transform.position + _newDirectionVector);
     }
 
     private void Stopped()

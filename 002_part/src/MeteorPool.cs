@@ -59,6 +59,7 @@ public class MeteorPool : MonoBehaviour
             _inUseObjectsDict.Add(_obj.name, _obj);
             _obj.transform.SetParent(_activeObjectPool.transform);
         }
+        _inUseObjects.Push(_obj);
         return _obj;
     }
 
@@ -83,6 +84,8 @@ public class MeteorPool : MonoBehaviour
         for (int i = 0; i < inUseObjNum; i++)
         {
             var _obj = _inUseObjects.Pop();
+            if (!_inUseObjectsDict.ContainsKey(_obj.name))
+                continue;
             _obj.transform.SetParent(_objectPoolGroup.transform);
             _obj.SetActive(false);
             _objectPool.Push(_obj);

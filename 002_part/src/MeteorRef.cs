@@ -222,7 +222,8 @@ public class MeteorRef : MonoBehaviour
                     break;
                 case "PowerUp_Telepathy":
                     State = MeteorState.Collided;
-                    SendScore();
+                    if (_meteorType != MeteorType.Small)
+                        SendScore();
                     Destroy();
                     break;
                 case "PowerUp_ForceField":
@@ -264,7 +265,7 @@ public class MeteorRef : MonoBehaviour
         Vector3 directionAway = (forceFieldPos - transform.position).normalized;
         Vector3 newDirectionVector = Vector3.Reflect(_currentDirectionVector, directionAway);
         newDirectionVector.Scale(new Vector3(4f, 4f, 0f));
-        MoveTo(transform.position, newDirectionVector);
+        MoveTo(transform.position, transform.position + newDirectionVector);
         AudioManager.instance.PlaySingle(_deflectSFX, 1f);
         EventManager.instance.Deflect();
     }

@@ -44,6 +44,11 @@ public class PowerUpClass : MonoBehaviour
     private float _timeBeforeDestruction = 0.5f;
 
     /// <summary>
+    /// The running life timer, so that a meteor hit can restart it
+    /// </summary>
+    private Coroutine _lifeTimer;
+
+    /// <summary>
     /// Used in Touching void to check if the power up has been touched by the user yet, if so the power up will move with the users finger
     /// </summary>
     private bool _touching; //check if the user is touching the power up
@@ -151,7 +156,7 @@ public class PowerUpClass : MonoBehaviour
             gameObject.transform.position = _placedPos;
             transform.DOScale(new Vector3(transform.localScale.x + 0.3f, transform.localScale.y + 0.3f, 0), 0.3f).SetEase(Ease.OutBounce);
 
-            StartCoroutine(LifeTimer(_defaultLifeTime));
+            _lifeTimer = StartCoroutine(LifeTimer(_defaultLifeTime));
         }
     }
 
@@ -171,7 +176,7 @@ public class PowerUpClass : MonoBehaviour
             _spriteRenderer.sprite = _smallSprite;
             transform.DOScale(new Vector3(transform.localScale.x + 0.3f, transform.localScale.y + 0.3f, 0), 0.3f).SetEase(Ease.OutBounce);
 
-            StartCoroutine(LifeTimer(_defaultLifeTime));
+            _lifeTimer = StartCoroutine(LifeTimer(_defaultLifeTime));
         }
     }
 
@@ -224,8 +229,8 @@ public class PowerUpClass : MonoBehaviour
             {
                 if(_active)
                 {
-                    StopCoroutine(LifeTimer(0));
-                    StartCoroutine(LifeTimer(0.3f));
+                    StopCoroutine(_lifeTimer);
+                    _lifeTimer = StartCoroutine(LifeTimer(0.3f));
                 }
             }
         }

@@ -129,7 +129,7 @@ public class PowerUpManager : MonoBehaviour
         while(n > 1)
         {
             n--;
-            int k = Random.Range(0, n - 1);
+            int k = Random.Range(0, n + 1);
             PowerUp temp = list[k];
             list[k] = list[n];
             list[n] = temp;

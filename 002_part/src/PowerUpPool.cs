@@ -60,6 +60,7 @@ public class PowerUpPool : MonoBehaviour
             _obj.transform.SetParent(_activeObjectPool.transform);
         }
         _obj.SetActive(true);
+        _inUseObjects.Push(_obj);
         return _obj;
     }
 
@@ -84,6 +85,8 @@ public class PowerUpPool : MonoBehaviour
         for (int i = 0; i < inUseObjNum; i++)
         {
             var _obj = _inUseObjects.Pop();
+            if (!_inUseObjectsDict.ContainsKey(_obj.name))
+                continue;
             _obj.transform.SetParent(_objectPoolGroup.transform);
             _obj.SetActive(false);
             _objectPool.Push(_obj);

@@ -304,8 +304,8 @@ public class ResultsSceneCtrl : MonoBehaviour {
 		// colour sequences, putting the screen back as Awake left it.
 		_resultsUI.enabled = false;
 		DOTween.Kill("CaptionText", false);
-		_newBestScoreColourSequence.Pause();
-		_captionTextColourSequence.Pause();
+		_newBestScoreColourSequence.Kill();
+		_captionTextColourSequence.Kill();
 		GameManager.instance.State = GameState.Restart;
 		Setup();
 	}

@@ -161,6 +161,7 @@ public class ScoreManager : MonoBehaviour {
 
 		GetHighScore();
 
+		_newBestScoreColourSequence.Kill();
 		SetupScoreAnim();
 
 		_beatenHighScore = false;

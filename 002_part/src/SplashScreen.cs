@@ -89,6 +89,7 @@ public class SplashScreen : MonoBehaviour {
 			_titleStartPos = _titleArt.GetComponent<RectTransform>().anchoredPosition;
 			
 			_hiLightScale = _hiLight.transform.localScale;
+			_hiLightStartPos = _hiLight.GetComponent<RectTransform>().anchoredPosition;
 		}
 		
 		_startButtonLocation = _startButton.GetComponent<RectTransform>().anchoredPosition;

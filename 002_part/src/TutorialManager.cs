@@ -125,6 +125,7 @@ public class TutorialManager : MonoBehaviour {
 	{
 
 		// Zack Out
+		DOTween.Kill("ZackLoop");
 		_zackSprite.DOLocalMove( new Vector3(653, -9.89f), 2, false).SetEase(Ease.InCubic);;
 
 

@@ -59,7 +59,7 @@ public class WorldWarningGlow : MonoBehaviour {
 
 			float _endVol =  0.6f * (_numberOfMeteors * 0.2f);
 
-			_warningSFX.volume = Mathf.Lerp ( _warningSFX.volume, _endVol, Time.time);
+			_warningSFX.volume = Mathf.Lerp ( _warningSFX.volume, _endVol, Time.deltaTime);
 				
 
 			if( _warningSFX.isPlaying == false) {
@@ -83,7 +83,7 @@ public class WorldWarningGlow : MonoBehaviour {
 			if( _sprite.color.a >0.001f ) {
 
 				// I'm OFF
-				_sprite.color = new Color(1,1,1, Mathf.Lerp ( _endAlpha, 0, Time.time/0.1f ) );
+				_sprite.color = new Color(1,1,1, Mathf.Max ( _sprite.color.a - _endAlpha * Time.deltaTime/0.1f, 0 ) );
 
 
 				_warningSFX.DOFade( 0, 0.8f).OnComplete(StopAudio);

@@ -233,6 +233,7 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T Pause<T>(this T t) where T : Tween { t.paused = true; return t; }
         public static T Play<T>(this T t) where T : Tween { t.paused = false; return t; }
+        public static void Kill(this Tween t, bool complete = false) { t.killed = true; }
         public static CustomYieldInstruction WaitForCompletion(this Tween t) { return new TweenWait(t); }
     }
 

@@ -156,6 +156,7 @@ namespace UnityEngine
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.MethodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => ReferenceEquals(c.Routine, routine)); }
+        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => ReferenceEquals(c, routine)); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }
 
