@@ -152,7 +152,7 @@ public class Alien : MonoBehaviour
 		while (true) 
 		{
 
-			_timeElapsed += Time.deltaTime * 1;
+			_timeElapsed += Time.deltaTime;
 
 			if (_timeElapsed > _minSecondsBeforeNextAppearance) 
 			{

@@ -67,8 +67,7 @@ public class CaptionCollection
     private string[] LoadFile()
     {
         var file = (TextAsset)Resources.Load("TextResources/GameOverCaptions", typeof(TextAsset));
-        string[] results = file.text.Split('\n');
-        return results;
+        return file.text.Split('\n');
     }
 
     /// <summary>

@@ -181,7 +181,7 @@ public class MeteorRef : MonoBehaviour
 
     void Update()
     {
-        if ((int)State >= (int)MeteorState.Moving && (int)State <= (int)MeteorState.Destroyed
+        if (State >= MeteorState.Moving && State <= MeteorState.Destroyed
             && _distance > 0.01f)
         {            
             Vector3 directionVector = _targetPos - transform.position;
@@ -192,7 +192,7 @@ public class MeteorRef : MonoBehaviour
             _sprite.transform.Rotate(Vector3.back, _randomBaseRotation * Time.deltaTime);
             _hilightSprite.transform.Rotate(Vector3.back, (_randomBaseRotation / 2) * Time.deltaTime);
         }
-        else if((int)State >= (int)MeteorState.Moving && (int)State <= (int)MeteorState.Destroyed
+        else if(State >= MeteorState.Moving && State <= MeteorState.Destroyed
             && _distance <= 0.01f)
         {
             DeleteMeteor();
@@ -209,7 +209,7 @@ public class MeteorRef : MonoBehaviour
             }
         }
 
-        if ((int)State >= (int)MeteorState.Moving && (int)State <= (int)MeteorState.Deflected)
+        if (State >= MeteorState.Moving && State <= MeteorState.Deflected)
         {
 
             switch (_col.transform.tag)

@@ -292,8 +292,7 @@ public class PowerUpManager : MonoBehaviour
     {
         if(_powerUpSlots[_powerUpSlots.Count - 1]._occupied)
         {
-            var _powerUpObject = _powerUpSlots[_powerUpSlots.Count - 1]._powerUpObject;
-            return _powerUpObject;
+            return _powerUpSlots[_powerUpSlots.Count - 1]._powerUpObject;
         }
 
         return null;

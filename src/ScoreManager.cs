@@ -82,7 +82,7 @@ public class ScoreManager : MonoBehaviour {
 
 	private void GetHighScore() {
 		if(PlayerPrefs.HasKey("BestScore")) {
-			_currentHighScore = (int)PlayerPrefs.GetInt("BestScore");
+			_currentHighScore = PlayerPrefs.GetInt("BestScore");
 		}
 	}
 	

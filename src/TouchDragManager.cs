@@ -187,7 +187,7 @@ public class TouchDragManager : MonoBehaviour {
 						if (!hit) {
 
 
-                            _powerUpManager.PlacePowerUp((Vector3)touchPos);
+                            _powerUpManager.PlacePowerUp(touchPos);
 		
 						} 
 				}
