@@ -58,7 +58,7 @@ public class AudioManager : MonoBehaviour
 		}
 		DontDestroyOnLoad(gameObject);
         EventManager.instance._GamePausedEvent += ActivateLowPass;
-        EventManager.instance._GameUnPausedEvent += DeAcivateLowPass;
+        EventManager.instance._GameUnPausedEvent += DeactivateLowPass;
         EventManager.instance._GameRestartEvent += ResetAudio;
     }
 
@@ -70,7 +70,7 @@ public class AudioManager : MonoBehaviour
 	public void PlaySting(AudioClip clip, float _vol =1f)
 	{
 		// The duck lasts as long as the clip, then returns to Normal over 0.5 seconds unless another snapshot has taken over.
-		StartCoroutine(DuckMusciSfx(clip.length));
+		StartCoroutine(DuckMusicSfx(clip.length));
 		_stingersSource.PlayOneShot (clip, _vol);
 	}
 
@@ -255,7 +255,7 @@ public class AudioManager : MonoBehaviour
 		TransToSnapshot (AudioSnapshot.Paused, 0.01f);
 	}
 
-	void DeAcivateLowPass()
+	void DeactivateLowPass()
 	{
 		TransToSnapshot (AudioSnapshot.Normal, 0.01f);
 	}
@@ -265,7 +265,7 @@ public class AudioManager : MonoBehaviour
         TransToSnapshot(AudioSnapshot.Normal, 0.01f);
     }
 
-    IEnumerator DuckMusciSfx(float _duckTime)
+    IEnumerator DuckMusicSfx(float _duckTime)
     {
         TransToSnapshot(AudioSnapshot.Sting_Duck, 0.1f);
         yield return new WaitForSeconds(_duckTime);

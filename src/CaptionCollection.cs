@@ -77,19 +77,19 @@ public class CaptionCollection
     /// <returns>The selected caption to the resource folder</returns>
     public string ReturnCaption(float _percentCloseToBest)
     {
-        float _previoueCaption = 0;
+        float _previousKey = 0;
         int _loopCount = 0;
 
         //For the range created for the score to range this will loop thorung all of the keys and 
         foreach(float _key in _captionDict.Keys)
         {
             //If the percent of the score is >= than the previos key and less that the current key
-            if(_percentCloseToBest >= _previoueCaption && _percentCloseToBest < _key)
+            if(_percentCloseToBest >= _previousKey && _percentCloseToBest < _key)
             {
-                if(_captionDict.ContainsKey(_previoueCaption))
+                if(_captionDict.ContainsKey(_previousKey))
                 {
-                    List<string> temp = _captionDict[_previoueCaption];
-                    Debug.Log("Score % is : " + _percentCloseToBest + " and Key is " + _previoueCaption);
+                    List<string> temp = _captionDict[_previousKey];
+                    Debug.Log("Score % is : " + _percentCloseToBest + " and Key is " + _previousKey);
                     return temp[Random.Range(0, temp.Count)];
                 }
             }
@@ -107,10 +107,10 @@ public class CaptionCollection
             //If none of these cases work this functions to representan edge case [ _percentCloseToBest == 100 ] so the score is exaclt the same as the size of key 
             else if (_percentCloseToBest == 1 && _key == 1)
             {
-                if(_captionDict.ContainsKey(_previoueCaption))
+                if(_captionDict.ContainsKey(_previousKey))
                 { 
-                    List<string> temp = _captionDict[_previoueCaption];
-                    Debug.Log("Score % is : " + _percentCloseToBest + " and Key is " + _previoueCaption);
+                    List<string> temp = _captionDict[_previousKey];
+                    Debug.Log("Score % is : " + _percentCloseToBest + " and Key is " + _previousKey);
                     return temp[Random.Range(0, temp.Count)];
                 }
             }
@@ -126,7 +126,7 @@ public class CaptionCollection
             }
             else
             {
-                _previoueCaption = _key;
+                _previousKey = _key;
             }
 
             _loopCount++;

@@ -108,7 +108,7 @@ public class HtmlPageManager : MonoBehaviour
 
         _pageWebView.AddUrlScheme("weblink");
 
-        _pageWebView.OnReceivedMessage += OnRecieveLink;        
+        _pageWebView.OnReceivedMessage += OnReceivedLink;        
     }
 
     private void SetupDelegates()
@@ -226,7 +226,7 @@ public class HtmlPageManager : MonoBehaviour
         }
     }
 
-    private void OnRecieveLink(UniWebView webView, UniWebViewMessage message)
+    private void OnReceivedLink(UniWebView webView, UniWebViewMessage message)
     {
         Debug.Log(message.rawMessage);
 
@@ -290,9 +290,9 @@ public class HtmlPageManager : MonoBehaviour
 
     private void ProcessLinkForID(string _link)
     {
-        char[] _seperator = { '/' };
+        char[] _separator = { '/' };
 
-        string[] _splitString = _link.Split(_seperator);
+        string[] _splitString = _link.Split(_separator);
 
         _productID = _splitString[_splitString.Length - 1].Remove(0, 2);
     }

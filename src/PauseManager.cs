@@ -14,7 +14,7 @@ public class PauseManager : MonoBehaviour
     public AnimationCurve _outCurve;
 
     private bool _isPause;
-    private bool _isTansOut;
+    private bool _isTransOut;
 
     void Awake()
     {
@@ -49,14 +49,14 @@ public class PauseManager : MonoBehaviour
     {
         AudioManager.instance.ButtonClick();
 
-        if (!_isPause && !_isTansOut)
+        if (!_isPause && !_isTransOut)
         {
             EventManager.instance.PauseGame();
             TransMenuIn();
             _pauseButton.SetActive(false);
             _playButton.SetActive(true);
         }
-        else if (_isPause && !_isTansOut)
+        else if (_isPause && !_isTransOut)
         {
             EventManager.instance.UnPauseGame();
             TransMenuOut();
@@ -76,11 +76,11 @@ public class PauseManager : MonoBehaviour
     void TransMenuOut()
     {
         _pauseMenuTrans.DOAnchorPos(new Vector2(0, -290), 0.3f).SetEase(_outCurve).SetUpdate(true).OnComplete(ResumeGame);
-        _isTansOut = true;
+        _isTransOut = true;
     }
     void ResumeGame()
     {
-        _isTansOut = false;
+        _isTransOut = false;
         _pauseScreen.enabled = false;
         Time.timeScale = 1f;
         _isPause = false;

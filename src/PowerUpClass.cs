@@ -106,7 +106,7 @@ public class PowerUpClass : MonoBehaviour
     /// Is found and called by the gameobject in front of the queue
     /// This hows the power up that the user can touch tog et the story percpective 
     /// </summary>
-    public void FrontOfCue()
+    public void FrontOfQueue()
     {
         _touchable = true;
         _spriteRenderer.sprite = _mediumSprite;

@@ -215,7 +215,7 @@ public class PowerUpManager : MonoBehaviour
 
                         if(i == _powerUpSlots.Count - 1)
                         {
-                            _currentStruct._powerUpObject.GetComponent<PowerUpClass>().FrontOfCue();
+                            _currentStruct._powerUpObject.GetComponent<PowerUpClass>().FrontOfQueue();
                         }
 
                         yield return new WaitForSeconds(0.1f);

@@ -37,9 +37,9 @@ public class ScoreManager : MonoBehaviour {
 	// Initialisation
 	void Awake () {
 
-        EventManager.instance._GameStartedEvent += SetPosition;
+        EventManager.instance._GameStartedEvent += ShowScoreText;
         EventManager.instance._ScoreEvent += AddToScore;
-		EventManager.instance._WorldExplodeEvent += StopRecievingScore;
+		EventManager.instance._WorldExplodeEvent += StopReceivingScore;
 		EventManager.instance._GameEndedEvent += GameEnded;
         EventManager.instance._GameRestartEvent += Reset;
         EventManager.instance._GameQuitEvent += Reset;
@@ -128,13 +128,13 @@ public class ScoreManager : MonoBehaviour {
 	}
 
 	// Event Responses
-	private void SetPosition() {
+	private void ShowScoreText() {
 
         _scoreText.enabled = true;
 
     }
 
-	private void StopRecievingScore() {
+	private void StopReceivingScore() {
 
 		_gameEnded = true;
 

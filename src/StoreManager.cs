@@ -105,7 +105,7 @@ public class StoreManager : MonoBehaviour {
 		_webStore.url = "https://store.example/store/Store.html";
 
 		// Triger a callback when the Store App Links onCLick Event fires
-		_webStore.OnReceivedMessage += OnRecieveLink;
+		_webStore.OnReceivedMessage += OnReceivedLink;
 
 		Debug.Log("User Agent = " + _webStore.userAgent);
 
@@ -146,7 +146,7 @@ public class StoreManager : MonoBehaviour {
 
 
 	// WebView onClick callback for the store links
-	void OnRecieveLink(UniWebView webView, UniWebViewMessage message) {
+	void OnReceivedLink(UniWebView webView, UniWebViewMessage message) {
 
 		Debug.Log(message.rawMessage);
 
